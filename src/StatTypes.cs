@@ -1,0 +1,9 @@
+/// <summary>
+/// The three city stats; Game keeps one StatState for each value.
+/// </summary>
+public enum StatTypes
+{
+    Happiness,
+    Population,
+    Wealth
+}

@@ -1,0 +1,8 @@
+public enum VariableAssignmentLogicTypes
+{
+    SetToVal,
+    SetToVar,
+    IncrementByVal,
+    IncrementByVar,
+    Toggle
+}

@@ -1,0 +1,6 @@
+public enum VariableDataTypes
+{
+    Bool,
+    Int,
+    String
+}
