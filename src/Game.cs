@@ -571,8 +571,9 @@ public class Game : MonoBehaviour
             activeIssue = GetNextIssue();
         }
 
-        // Autosaves at the start of each issue, so reloading replays the current issue.
-        string json = SaveLoad.GenerateSaveJSON(oneShotIssuesSeen.ToArray(), currentPossibleIssues.ToArray(), recentIssues.ToArray(), resultsWindow.ResultsAlreadySeen.ToArray(), dayNum, issuesCompletedToday, queuedFollowupIssue, statStates, variableSystem);
+        // Autosaves at the start of each issue, so reloading replays the current issue. A follow-up
+        // was taken out of queuedFollowupIssue before it ran, so it is saved as the forced issue.
+        string json = SaveLoad.GenerateSaveJSON(oneShotIssuesSeen.ToArray(), currentPossibleIssues.ToArray(), recentIssues.ToArray(), resultsWindow.ResultsAlreadySeen.ToArray(), dayNum, issuesCompletedToday, forcedIssue, statStates, variableSystem);
         SaveLoad.WriteSave(json);
 
         autoSaveAnimation.Play();

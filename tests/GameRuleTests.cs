@@ -18,14 +18,6 @@ public class GameRuleTests
         return (IssueData)Play.Call(Play.Game, "GetNextIssue");
     }
 
-    // Brings the issue in as a follow-up would, and waits until it asks.
-    static void Force(string issue)
-    {
-        Play.Set(Play.Game, "wantsInput", false);
-        Play.Call(Play.Game, "RunIssue", Play.Issue(issue));
-        Play.Until(() => Play.Active == Play.Issue(issue) && Play.Asked(), true);
-    }
-
     [Fact]
     public void DrawTakesTopThenHighThenTheRestByConditions()
     {
@@ -48,7 +40,7 @@ public class GameRuleTests
     [Fact]
     public void OneShotIssueNeverReturns()
     {
-        Force("HarvestFestival");
+        Play.Force("HarvestFestival");
 
         Assert.DoesNotContain(Play.Issue("HarvestFestival"), Play.Game.AllPossibleIssues);
         for (int i = 0; i < 50; i++)
@@ -80,13 +72,13 @@ public class GameRuleTests
     [Fact]
     public void FollowUpKeepsTheSameCharacterOrSendsInAnother()
     {
-        Force("TradeRoute");
+        Play.Force("TradeRoute");
         NPC merchant = Play.Get<NPC>(Play.Game, "activeNPC");
         Play.Key(KeyCode.Y);
         Play.Until(() => Play.Active == Play.Issue("CaravanReturns"), true);
         Assert.Same(merchant, Play.Get<NPC>(Play.Game, "activeNPC"));
 
-        Force("SendScouts");
+        Play.Force("SendScouts");
         NPC captain = Play.Get<NPC>(Play.Game, "activeNPC");
         Play.Key(KeyCode.Y);
         Play.Until(() => Play.Active == Play.Issue("Refugees") && Play.Asked(), true);

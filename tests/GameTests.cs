@@ -55,10 +55,14 @@ public class GameTests
         Play.Key(KeyCode.Backspace);
         Assert.True(Menu("mainMenu").activeSelf);
         Assert.Equal(SaveLoad.ExistingSaveTypes.SaveExistsCorrectVersion, SaveLoad.DoesSaveFileExist());
+        SaveLoad.WriteSave(SaveLoad.GenerateSaveJSON(new IssueData[0], new IssueData[0], new IssueData[0], new ResultData[0], 4, 2, null, new Dictionary<StatTypes, StatState>(), Play.Game.VariableSystem));
         Play.Key(KeyCode.S);
         Play.Key(KeyCode.Space);
         Play.Key(KeyCode.Space);
         Assert.True(Menu("newgameGenderMenu").activeSelf);
+        Play.Key(KeyCode.Space);
+        Play.Until(Play.Asked, true);
+        Assert.Equal(1, SaveLoad.GetSaveData().dayNum);
     }
 
     [Fact]
