@@ -86,14 +86,18 @@ namespace GameJolt.UI
     public class Manager : API.Core.MonoSingleton<Manager>
     {
         /// <summary>
-        /// Opens the sign-in; on the next frame it closes, signed in as GAMEJOLT_USER when that is set.
+        /// Opens the sign-in; on the next frame it closes, signed in as GAMEJOLT_USER when that is set,
+        /// else as it was.
         /// </summary>
         public void ShowSignIn(Action<bool> callback)
         {
             Host.Later(() =>
             {
                 string user = Environment.GetEnvironmentVariable("GAMEJOLT_USER");
-                API.Manager.Instance.CurrentUser = string.IsNullOrEmpty(user) ? null : new API.Objects.User(user);
+                if (!string.IsNullOrEmpty(user))
+                {
+                    API.Manager.Instance.CurrentUser = new API.Objects.User(user);
+                }
                 callback(API.Manager.Instance.CurrentUser != null);
             });
         }

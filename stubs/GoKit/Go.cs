@@ -2,7 +2,6 @@
 // spline, shaped by an easing curve. Ticked by the engine stand-in's host each frame.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 public enum GoEaseType

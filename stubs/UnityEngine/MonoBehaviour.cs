@@ -2,7 +2,6 @@
 // what is started here, frame by frame.
 using System;
 using System.Collections;
-using System.Reflection;
 
 namespace UnityEngine
 {
