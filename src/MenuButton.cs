@@ -41,9 +41,6 @@ public class MenuButton : MonoBehaviour
 
     public void SetSelected(bool selected)
     {
-        if (highlight != null)
-        {
-            highlight.SetActive(selected);
-        }
+        highlight.SetActive(selected);
     }
 }

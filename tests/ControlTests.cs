@@ -9,7 +9,7 @@ public class ControlTests
 {
     static MenuController Main
     {
-        get { return Play.Get<MenuController>(Play.Get<Animation>(Play.Game, "startWindow").GetComponent<StartWindow>(), "mainMenu"); }
+        get { return Play.Get<MenuController>(Play.StartWindow, "mainMenu"); }
     }
 
     [Fact]

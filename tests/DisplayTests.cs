@@ -125,7 +125,7 @@ public class DisplayTests
     [Fact]
     public void PinAndSlicedMeshFollowTheirSizes()
     {
-        AspectRatioPin pin = Play.Get<Transform>(Play.Get<Animation>(Play.Game, "startWindow").GetComponent<StartWindow>(), "statsPanelToZeroOut").GetComponentsInChildren<AspectRatioPin>().Single();
+        AspectRatioPin pin = Play.Get<Transform>(Play.StartWindow, "statsPanelToZeroOut").GetComponentsInChildren<AspectRatioPin>().Single();
         Assert.Equal(80f / 9f, pin.transform.position.x, 3);
         Play.Get<Camera>(pin, "cameraToCheckFrom").aspect = 2f;
         Play.Seconds(Play.Frame);

@@ -21,7 +21,7 @@ public class GameJoltTests
     public void SignInFromExtrasBlocksTheMenuUntilItAnswers()
     {
         Play.Title();
-        StartWindow title = Play.Get<Animation>(Play.Game, "startWindow").GetComponent<StartWindow>();
+        StartWindow title = Play.StartWindow;
         Play.Key(KeyCode.S);
         Play.Key(KeyCode.Space);
         Host.PressKey(KeyCode.Space);

@@ -9,22 +9,17 @@ using Xunit;
 /// </summary>
 public class GameTests
 {
-    static StartWindow Title
-    {
-        get { return Play.Get<Animation>(Play.Game, "startWindow").GetComponent<StartWindow>(); }
-    }
-
     static GameObject Menu(string name)
     {
-        return Play.Get<MenuController>(Title, name).gameObject;
+        return Play.Get<MenuController>(Play.StartWindow, name).gameObject;
     }
 
     [Fact]
     public void TitleMenuNavigatesByKeys()
     {
         Play.Title();
-        Assert.Equal("Version 1.0.0", Play.Get<TextMesh>(Title, "versionText").text);
-        Assert.False(Play.Get<MenuButton>(Title, "continueButton").gameObject.activeSelf);
+        Assert.Equal("Version 1.0.0", Play.Get<TextMesh>(Play.StartWindow, "versionText").text);
+        Assert.False(Play.Get<MenuButton>(Play.StartWindow, "continueButton").gameObject.activeSelf);
 
         Play.Key(KeyCode.S);
         Play.Key(KeyCode.Return);
@@ -47,7 +42,7 @@ public class GameTests
         Play.Reign();
         Play.Until(Play.Asked, true);
         Play.Title(true);
-        Assert.True(Play.Get<MenuButton>(Title, "continueButton").gameObject.activeSelf);
+        Assert.True(Play.Get<MenuButton>(Play.StartWindow, "continueButton").gameObject.activeSelf);
 
         Play.Key(KeyCode.S);
         Play.Key(KeyCode.Space);
@@ -72,7 +67,7 @@ public class GameTests
         Play.Until(Play.Asked, true);
 
         Assert.Equal(1, Play.Game.DayNum);
-        Assert.False(Title.gameObject.activeSelf);
+        Assert.False(Play.StartWindow.gameObject.activeSelf);
         Assert.False(Play.Game.VariableSystem.GetBoolVariable(Play.Var("PlayerIsMale")));
         string speech = Play.Get<TextMeshPro>(Play.Get<DialogWindow>(Play.Game, "dialogWindow"), "descriptionText").text;
         Assert.DoesNotContain("[", speech);

@@ -7,11 +7,6 @@ using Xunit;
 /// </summary>
 public class SaveGameTests
 {
-    static StartWindow Title
-    {
-        get { return Play.Get<Animation>(Play.Game, "startWindow").GetComponent<StartWindow>(); }
-    }
-
     static StatState Stat(StatTypes type)
     {
         return Play.Get<System.Collections.Generic.Dictionary<StatTypes, StatState>>(Play.Game, "statStates")[type];
@@ -41,7 +36,7 @@ public class SaveGameTests
         SaveFile saved = SaveLoad.GetSaveData();
 
         Play.Title(true);
-        Assert.Equal("Day 1", Play.Get<TextMesh>(Title, "continueDayLabel").text);
+        Assert.Equal("Day 1", Play.Get<TextMesh>(Play.StartWindow, "continueDayLabel").text);
         Play.Key(KeyCode.Space, 0.1f);
 
         Assert.Equal(1, Play.Game.DayNum);
@@ -78,18 +73,18 @@ public class SaveGameTests
         Play.Until(Play.Asked, true);
         Rewrite(save => save.variableStates.Single(v => v.variableID == "GameProgression").vInt = -1);
         Play.Title(true);
-        Assert.True(Play.Get<GameObject>(Title, "completeGameIcon").activeSelf);
+        Assert.True(Play.Get<GameObject>(Play.StartWindow, "completeGameIcon").activeSelf);
 
         Rewrite(save => { save.saveFileVersion = 0; save.gameVersionString = "0.9.0"; });
         Play.Title(true);
-        Assert.False(Play.Get<MenuButton>(Title, "continueButton").gameObject.activeSelf);
-        Assert.True(Play.Get<GameObject>(Title, "oldSaveVersion").activeSelf);
-        Assert.Contains("( 0.9.0 )", Play.Get<TextMesh>(Title, "oldSaveVersionLabel").text);
+        Assert.False(Play.Get<MenuButton>(Play.StartWindow, "continueButton").gameObject.activeSelf);
+        Assert.True(Play.Get<GameObject>(Play.StartWindow, "oldSaveVersion").activeSelf);
+        Assert.Contains("( 0.9.0 )", Play.Get<TextMesh>(Play.StartWindow, "oldSaveVersionLabel").text);
 
         System.IO.File.WriteAllText(System.IO.Path.Combine(Application.persistentDataPath, "save.dat"), "garbage");
         Play.Title(true);
-        Assert.True(Play.Get<GameObject>(Title, "oldSaveVersion").activeSelf);
-        Assert.False(Play.Get<TextMesh>(Title, "oldSaveVersionLabel").gameObject.activeSelf);
+        Assert.True(Play.Get<GameObject>(Play.StartWindow, "oldSaveVersion").activeSelf);
+        Assert.False(Play.Get<TextMesh>(Play.StartWindow, "oldSaveVersionLabel").gameObject.activeSelf);
     }
 
     [Fact]
@@ -129,8 +124,8 @@ public class SaveGameTests
 
         Play.Click(Play.Get<MenuButton>(Play.Game, "mouseLoseButton"));
         Assert.NotSame(lost, Play.Game);
-        Assert.True(Title.gameObject.activeSelf);
+        Assert.True(Play.StartWindow.gameObject.activeSelf);
         Assert.Same(controls, typeof(ControlSystem).GetField("instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null));
-        Assert.False(Play.Get<MenuButton>(Title, "continueButton").gameObject.activeSelf);
+        Assert.False(Play.Get<MenuButton>(Play.StartWindow, "continueButton").gameObject.activeSelf);
     }
 }

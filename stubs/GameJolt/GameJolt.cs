@@ -37,7 +37,7 @@ namespace GameJolt.API
     {
         public Objects.User CurrentUser { get; internal set; }
 
-        internal static bool Send(List<string> kept, string what, Action<bool> callback)
+        internal static void Send(List<string> kept, string what, Action<bool> callback)
         {
             bool signedIn = Instance.CurrentUser != null;
             kept.Add(what);
@@ -46,7 +46,6 @@ namespace GameJolt.API
             {
                 callback(signedIn);
             }
-            return signedIn;
         }
     }
 

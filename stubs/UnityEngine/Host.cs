@@ -71,11 +71,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Presses the mouse button for the next frame; with a target, EasyTouch reports a tap on it.
+        /// Presses the left mouse button for the next frame; with a target, EasyTouch reports a tap on it.
         /// </summary>
-        public static void Click(GameObject target = null, int button = 0)
+        public static void Click(GameObject target = null)
         {
-            mouseButtons.Add(button);
+            mouseButtons.Add(0);
             tapped = target;
         }
 
@@ -272,12 +272,11 @@ namespace UnityEngine
 
         static void Send(MonoBehaviour b, string message)
         {
-            MethodInfo method;
             if (!messages.ContainsKey(b.GetType()))
             {
                 messages[b.GetType()] = messageNames.Select(n => Method(b.GetType(), n)).ToArray();
             }
-            method = messages[b.GetType()][Array.IndexOf(messageNames, message)];
+            MethodInfo method = messages[b.GetType()][Array.IndexOf(messageNames, message)];
             if (method != null)
             {
                 Run(() => method.Invoke(b, null));

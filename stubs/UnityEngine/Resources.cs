@@ -80,6 +80,11 @@ namespace UnityEngine
                 }
                 field.SetValue(target, Read(property.Value, field.FieldType));
             }
+            FillDefaults(target);
+        }
+
+        static void FillDefaults(object target)
+        {
             // As in the engine, a serializable class or list left out is still created, empty.
             foreach (FieldInfo field in SerializedFields(target.GetType()))
             {
@@ -97,7 +102,7 @@ namespace UnityEngine
                     {
                         object value = Activator.CreateInstance(field.FieldType, true);
                         field.SetValue(target, value);
-                        Fill(value, JsonDocument.Parse("{}").RootElement);
+                        FillDefaults(value);
                     }
                 }
             }
