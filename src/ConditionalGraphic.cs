@@ -135,7 +135,7 @@ public class ConditionalGraphic : MonoBehaviour
 				{
 					if (animateFromPosition != null)
 					{
-						Go.killAllTweensWithTarget(graphicToControl);
+						Go.killAllTweensWithTarget(graphicToControl.transform);
 
 						// Moved to the start before enabling so it never appears at its end
 						// position first.

@@ -1037,11 +1037,13 @@ public class Game : MonoBehaviour
     }
 
     /// <summary>
-    /// Deletes the save so a loss cannot be reloaded. The scene then reloads on Continue or the
-    /// lose button.
+    /// Deletes the save so a loss cannot be reloaded, and stops the issue and dialog coroutines so
+    /// play does not go on. The scene then reloads on Continue or the lose button.
     /// </summary>
     void Lose()
     {
+        StopAllCoroutines();
+
         AudioManager.Instance.PlaySound2D(paperSound, 1, 1);
         AudioManager.Instance.PlaySound2D(loseSound, 1, 1);
         wantsInput = false;

@@ -46,6 +46,7 @@ public class StatDisplay : MonoBehaviour
 		{
 			trueValue = newAmount;
 
+			StopAllCoroutines();
 			StartCoroutine(SetValueAsync(newAmount));
 		}
 	}
@@ -54,6 +55,7 @@ public class StatDisplay : MonoBehaviour
 	{
 		trueValue = amt;
 
+		StopAllCoroutines();
 		StartCoroutine(SetValueAsync(amt));
 	}
 

@@ -43,6 +43,8 @@ public class WealthDisplay : MonoBehaviour
 	void OnDisable()
 	{
 		Game.Instance.OnStatChanged -= StatChanged;
+		// Disabling stops a running loop, so the next wealth change starts a new one.
+		isUpdatingCoins = false;
 	}
 	
 	private void StatChanged(StatTypes type, int amt)

@@ -34,6 +34,12 @@ public class DisplayTests
         Play.Seconds(1f);
         Assert.Equal("-40", wealth.text);
         Assert.Equal(Color.red, wealth.color);
+
+        Play.Game.ChangeStat(StatTypes.Wealth, -100);
+        Play.Seconds(0.1f);
+        Play.Game.ChangeStat(StatTypes.Wealth, 3);
+        Play.Seconds(1f);
+        Assert.Equal("-137", wealth.text);
     }
 
     [Fact]
@@ -54,6 +60,15 @@ public class DisplayTests
         Assert.Equal(13, shown());
         Play.Seconds(1f);
         Assert.Equal(6, shown());
+
+        GameObject display = Listening<WealthDisplay>().Single().gameObject;
+        Play.Game.ChangeStat(StatTypes.Wealth, 10);
+        Play.Seconds(Play.Frame);
+        display.SetActive(false);
+        display.SetActive(true);
+        Play.Game.ChangeStat(StatTypes.Wealth, 10);
+        Play.Seconds(1f);
+        Assert.Equal(10, shown());
     }
 
     [Fact]

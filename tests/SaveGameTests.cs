@@ -128,4 +128,21 @@ public class SaveGameTests
         Assert.Same(controls, typeof(ControlSystem).GetField("instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null));
         Assert.False(Play.Get<MenuButton>(Play.StartWindow, "continueButton").gameObject.activeSelf);
     }
+
+    [Fact]
+    public void LosingInTheAnswersDialogEndsPlay()
+    {
+        Play.Reign();
+        Play.Until(Play.Asked, true);
+        Play.Game.ChangeStat(StatTypes.Population, -98);
+        Play.Force("CityWalls");
+
+        Play.Key(KeyCode.N, 3f);
+        Assert.True(Play.Get<GameObject>(Play.Game, "loseWindow").activeSelf);
+        Play.Click(Play.Get<MenuButton>(Play.Get<DialogWindow>(Play.Game, "dialogWindow"), "mouseButton"));
+        Play.Seconds(3f);
+
+        Assert.Same(Play.Issue("CityWalls"), Play.Active);
+        Assert.Equal(SaveLoad.ExistingSaveTypes.NoSave, SaveLoad.DoesSaveFileExist());
+    }
 }
