@@ -682,20 +682,19 @@ public class Game : MonoBehaviour
                 continue;
             }
 
-            bool characterIsDifferent = false;
+            bool characterIsSame = false;
 
             for (int j = 0; j < differentFrom.Count; j++)
             {
-                // Despite its name, a true flag means a recent issue shares this character, which
-                // forces a redraw.
+                // A recent issue with this character forces a redraw.
                 if (differentFrom[j].CharacterData == result.CharacterData)
                 {
-                    characterIsDifferent = true;
+                    characterIsSame = true;
                     break;
                 }
             }
 
-            if (characterIsDifferent)
+            if (characterIsSame)
             {
                 result = currentPossibleIssues[UnityEngine.Random.Range(0, currentPossibleIssues.Count)];
                 continue;
@@ -906,19 +905,19 @@ public class Game : MonoBehaviour
         // the NPC stays and the intro plays again without walking out.
         if (queuedFollowupIssue != null)
         {
-            IssueData temp = queuedFollowupIssue;
+            IssueData followupIssue = queuedFollowupIssue;
 
             queuedFollowupIssue = null;
 
-            if (temp.CharacterData == activeIssue.CharacterData)
+            if (followupIssue.CharacterData == activeIssue.CharacterData)
             {
-                activeIssue = temp;
+                activeIssue = followupIssue;
 
                 NPCReady();
             }
             else
             {
-                RunIssue(temp);
+                RunIssue(followupIssue);
             }
         }
         else
@@ -1006,15 +1005,15 @@ public class Game : MonoBehaviour
 
         // Scores are posted only for a signed-in Game Jolt user and only on gains. Each of the
         // three stats uses its own table ID, and the extra data carries the version and day.
-        bool IsGameJoltUser = MonoSingleton<GameJolt.API.Manager>.Instance.CurrentUser != null;
-        if (IsGameJoltUser && !variableSystem.GetBoolVariable(statMismatchVariable))
+        bool isGameJoltUser = MonoSingleton<GameJolt.API.Manager>.Instance.CurrentUser != null;
+        if (isGameJoltUser && !variableSystem.GetBoolVariable(statMismatchVariable))
         {
             if (type == StatTypes.Population && amt > 0)
             {
-                string Citizendescript = statStates[type].Amount.ToString() + " Citizens";
+                string citizenDescription = statStates[type].Amount.ToString() + " Citizens";
                 // Singular label for exactly one citizen.
-                if (statStates[type].Amount == 1) Citizendescript = statStates[type].Amount.ToString() + " Citizen";
-                GameJolt.API.Scores.Add(statStates[type].Amount, Citizendescript, 149992, "Version " + Version.GetFormattedVersionString() + " :: Day " + dayNum.ToString(), (bool success) =>
+                if (statStates[type].Amount == 1) citizenDescription = statStates[type].Amount.ToString() + " Citizen";
+                GameJolt.API.Scores.Add(statStates[type].Amount, citizenDescription, 149992, "Version " + Version.GetFormattedVersionString() + " :: Day " + dayNum.ToString(), (bool success) =>
                  {
                      Debug.Log(string.Format("Score Add {0}", (success ? "Successful" : "Failed")));
                  });
