@@ -75,8 +75,8 @@ public class ControlDependantObject : MonoBehaviour
 	private void UpdateState()
 	{
 		// && binds tighter than ||, so Mouse counts only when useKeyboardGraphicsInMouseMode is
-		// set. The default control type also shows keyboard.
-		keyboardModeObject.SetActive(ControlSystem.CurrentControlType == default(ControlSystem.ControlType) || ControlSystem.CurrentControlType == ControlSystem.ControlType.Keyboard || ControlSystem.CurrentControlType == ControlSystem.ControlType.Mouse && useKeyboardGraphicsInMouseMode);
+		// set. None also shows keyboard.
+		keyboardModeObject.SetActive(ControlSystem.CurrentControlType == ControlSystem.ControlType.None || ControlSystem.CurrentControlType == ControlSystem.ControlType.Keyboard || ControlSystem.CurrentControlType == ControlSystem.ControlType.Mouse && useKeyboardGraphicsInMouseMode);
 		xboxModeObject.SetActive(ControlSystem.CurrentControlType == ControlSystem.ControlType.ControllerXBOX);
 		psModeObject.SetActive(ControlSystem.CurrentControlType == ControlSystem.ControlType.ControllerPS);
 		// customMouseModeObject is only touched when the flag is false, so it may be left

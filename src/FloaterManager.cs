@@ -33,7 +33,7 @@ public class FloaterManager : MonoBehaviour
             }
         }
 
-        Floater f = Instantiate(floaterPrefab, basePosition.position + Vector3.up * 8f, Quaternion.identity) as Floater;
+        Floater f = Instantiate(floaterPrefab, basePosition.position + Vector3.up * 8f, Quaternion.identity);
         f.OnDismiss += FloaterDismissed;
         currentFloaters.Add(f);
         f.SetupAndStartTimer(statType, amt, height);

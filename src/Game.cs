@@ -538,7 +538,7 @@ public class Game : MonoBehaviour
         yield return new WaitForSeconds(1.5f);
 
         // The NPC spawns 27 units to the right and walks in through SendIn.
-        activeNPC = Instantiate(npcPrefab, Vector3.right * 27, Quaternion.identity) as NPC;
+        activeNPC = Instantiate(npcPrefab, Vector3.right * 27, Quaternion.identity);
 
         if (forcedIssue != null)
         {

@@ -128,9 +128,7 @@ public class TrophyInfoState
         if (!this.hasBeenCompleted)
         {
             // Conditions are re-evaluated on every check until the trophy is earned.
-            bool b = variableSystem.Evaluate(this.data.Conditions);
-
-            if (b)
+            if (variableSystem.Evaluate(this.data.Conditions))
             {
                 // fire event here.
                 if (this.data.GamejoltTrophyID != -1)

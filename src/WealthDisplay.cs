@@ -68,7 +68,7 @@ public class WealthDisplay : MonoBehaviour
 	{
 		// For example, wealth 12 at 5 per coin gives ceil(2.4) = 3 coins, which is top index 2.
 		// Wealth 0 clamps to index 0.
-		int desiredVisibleCoins = Mathf.CeilToInt( (float)currentWealth / (float)wealthPerCoin );
+		int desiredVisibleCoins = Mathf.CeilToInt( (float)currentWealth / wealthPerCoin );
 		int desiredCoinIndex = Mathf.Clamp(desiredVisibleCoins-1, 0, coinTransforms.Count-1);
 		
 		while (coinIndex != desiredCoinIndex)
@@ -134,7 +134,7 @@ public class WealthDisplay : MonoBehaviour
 			if (instant == false)
 				yield return new WaitForSeconds(0.05f);
 			
-			desiredVisibleCoins = Mathf.CeilToInt( (float)currentWealth / (float)wealthPerCoin );
+			desiredVisibleCoins = Mathf.CeilToInt( (float)currentWealth / wealthPerCoin );
 			desiredCoinIndex = Mathf.Clamp(desiredVisibleCoins-1, 0, coinTransforms.Count-1);
 		}
 		
