@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 9: the control type follows the device in use, buttons answer from keyboard and controller.
+/// The control type follows the device in use, buttons answer from keyboard and controller.
 /// </summary>
 public class ControlTests
 {

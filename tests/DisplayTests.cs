@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Job 8: each display of the scene, in play.
+/// Each display of the scene, in play.
 /// </summary>
 public class DisplayTests
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 7 through the Game Jolt stand-in: sign-in, scores, trophies and the tampering report.
+/// Through the Game Jolt stand-in: sign-in, scores, trophies and the tampering report.
 /// </summary>
 public class GameJoltTests
 {

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules under jobs 3 and 4: drawing issues, follow-ups, results and the day summary.
+/// The rules of issues and days: drawing issues, follow-ups, results and the day summary.
 /// </summary>
 public class GameRuleTests
 {

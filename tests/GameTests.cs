@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Jobs 1-4 through the example's scene: the title, a new reign, an issue, the end of a day.
+/// Through the example's scene: the title, a new reign, an issue, the end of a day.
 /// </summary>
 public class GameTests
 {

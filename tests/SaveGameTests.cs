@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 5 and 6: the autosave, Continue, and losing.
+/// The autosave, Continue, and losing.
 /// </summary>
 public class SaveGameTests
 {
